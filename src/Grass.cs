@@ -1,0 +1,38 @@
+using UnityEngine;
+
+public class Grass : Terrain {
+
+    /// <summary>
+    /// Display name of this terrain, shown in the UI.
+    /// </summary>
+    public static readonly string typeName = "草むら";
+
+    public override TerrainType Type
+    {
+        // Grass reports the RandomBegin marker value as its type. Code that compares against Type
+        // sees that value.
+        get { return TerrainType.RandomBegin; }
+    }
+
+    public override string TypeName
+    {
+        get { return typeName; }
+    }
+
+    // Use this for initialization
+    protected override void Awake()
+    {
+        base.Awake();
+    }
+
+    void Start()
+    {
+
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+
+    }
+}

@@ -1,0 +1,38 @@
+using UnityEngine;
+
+public class Lava : Terrain {
+
+    /// <summary>
+    /// Display name of this terrain, shown in the UI.
+    /// </summary>
+    public static readonly string typeName = "溶岩(難所)";
+
+    public override TerrainType Type
+    {
+        // Lava reports the RandomNoLavaEnd marker value as its type, and comparisons see that
+        // value.
+        get { return TerrainType.RandomNoLavaEnd; }
+    }
+
+    public override string TypeName
+    {
+        get { return typeName; }
+    }
+
+    // Use this for initialization
+    protected override void Awake()
+    {
+        base.Awake();
+    }
+
+    void Start()
+    {
+
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+
+    }
+}
