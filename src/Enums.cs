@@ -10,7 +10,11 @@ public enum Direction
 	Left = 0,
 	Up = 1,
 	Down = 2,
-	Right = 3
+	Right = 3,
+	NorthWest = Left,
+	NorthEast = Up,
+	SouthWest = Down,
+	SouthEast = Right
 }
 public enum MapSizeItems
 {

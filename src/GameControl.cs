@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
+using IndividualityTypes = UnitClassAttribute.Types;
 
 public class GameControl : MonoBehaviour {
 

@@ -509,7 +509,7 @@ public class GameMap : MonoBehaviour {
 		goActionTileRoot = new GameObject("Action Tile Root");
 		for(int a=0; a<actionRangeMap.GetLength(0); a++){
 			for(int b=0; b<actionRangeMap.GetLength(1); b++){
-				if(actionRangeMap[a,b] == (int)PointCalculater.Type.Range){
+				if(actionRangeMap[a,b] == (int)ActionRangeType.Actable){
 					GameObject goTemp = Instantiate(actionTilePrefab) as GameObject;
 					goTemp.transform.parent = goActionTileRoot.transform;
 					Vector3 tilePos = terrain[a, b].GetObjectPosition();
