@@ -136,7 +136,7 @@ public class Driver
         slider.value = value;
     }
 
-    // A button fires only while it is shown and interactable.
+    // A button fires only while it is shown and interactable; the pointer goes onto it.
     static void Press(string command)
     {
         Button button;
@@ -145,6 +145,7 @@ public class Driver
         } else if (!button.interactable) {
             Console.WriteLine("button not interactable: " + command);
         } else {
+            Input.mousePosition = ((RectTransform)button.transform).anchoredPosition;
             button.onClick.Invoke();
         }
     }
@@ -187,14 +188,17 @@ public class Driver
         Frame();
     }
 
-    /// <summary>Runs frames until one whole frame starts and ends with nothing pending.</summary>
+    /// <summary>
+    /// Runs frames until a few in a row have passed with nothing pending (a state change can take
+    /// a frame or two to start the next wait), or the time limit.
+    /// </summary>
     public void Settle()
     {
         float end = Time.time + MaxSettleSeconds;
-        while (!Runtime.QuitRequested && Time.time < end) {
-            bool wasPending = Runtime.Pending;
+        int quietFrames = 0;
+        while (!Runtime.QuitRequested && Time.time < end && quietFrames < 5) {
             Frame();
-            if (!wasPending && !Runtime.Pending) { break; }
+            quietFrames = Runtime.Pending ? 0 : quietFrames + 1;
         }
     }
 

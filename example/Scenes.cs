@@ -86,7 +86,7 @@ public static class Scenes
         GameObject cameraObject = new GameObject("Main Camera");
         cameraObject.tag = "MainCamera";
         Camera camera = cameraObject.AddComponent<Camera>();
-        camera.orthographicSize = 40;
+        camera.orthographicSize = 60;
         cameraObject.transform.rotation = Quaternion.Euler(60, -45, 0);
         cameraObject.transform.position = new Vector3(36, 78, -28);
 
