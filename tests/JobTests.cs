@@ -22,13 +22,8 @@ public class JobTests
     [Fact]
     public void NewGameSettings_LabelsFromEnums_PreselectedFromSave()
     {
-        Play.Title();
-        SaveData.Instance.mapSizeItem = MapSizeItems.large;
-        SaveData.Instance.difficultyLevel = DifficultyLevels.hard;
-        SaveData.Instance.situationItem = Situation.Azure;
-        SaveData.Instance.Save();
-        Driver driver = Play.Title(keepSave: true);
-        Play.Run(driver, "newgame");
+        Driver driver = Play.Game(size: 2, level: 2, scene: 2);
+        Play.Run(driver, "menu", "title", "newgame");
         Toggle[] sizes = Scenes.ToggleGroups["size"];
         Assert.Equal(new[] { "こぢんまり", "中くらい", "広大" }, sizes.Select(t => t.transform.FindChild("Label").GetComponent<Text>().text));
         Assert.Equal(new[] { false, false, true }, sizes.Select(t => t.isOn));

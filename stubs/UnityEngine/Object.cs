@@ -131,12 +131,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public Component GetComponent(Type t)
-        {
-            foreach (Component c in components) { if (t.IsInstanceOfType(c) && !c.destroyed) { return c; } }
-            return null;
-        }
-
         public static GameObject Find(string name)
         {
             foreach (GameObject go in Runtime.objects) {
@@ -165,7 +159,6 @@ namespace UnityEngine
         public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-        public void SendMessage(string methodName, object value) { gameObject.SendMessage(methodName, value); }
     }
 
     public class Behaviour : Component
@@ -196,7 +189,6 @@ namespace UnityEngine
         internal MonoBehaviour owner;
         internal IEnumerator routine;
         internal float resumeAt;
-        internal bool done;
     }
 
     public class YieldInstruction { }
@@ -220,8 +212,6 @@ namespace UnityEngine
         public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
 
         public int childCount { get { return children.Count; } }
-
-        public Transform GetChild(int index) { return children[index]; }
 
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
@@ -276,8 +266,6 @@ namespace UnityEngine
             foreach (Transform child in children) { if (child.name == name) { return child; } }
             return null;
         }
-
-        public Transform Find(string name) { return FindChild(name); }
 
         public void SetAsLastSibling()
         {
@@ -413,7 +401,6 @@ namespace UnityEngine
                 WaitForSeconds wait = co.routine.Current as WaitForSeconds;
                 co.resumeAt = Time.time + (wait != null ? wait.seconds : 0f);
             } else {
-                co.done = true;
                 coroutines.Remove(co);
             }
         }
