@@ -16,7 +16,7 @@ public class iTween : MonoBehaviour
 
     [NonSerialized] Kind kind;
     [NonSerialized] Hashtable args;
-    [NonSerialized] float duration, delay, elapsed, applied;
+    [NonSerialized] float duration, delay, elapsed, applied, pathLength;
     [NonSerialized] Vector3[] path;
     [NonSerialized] Vector3 amount, origin, scaleFrom, scaleTo;
     [NonSerialized] float alphaFrom, alphaTo;
@@ -73,11 +73,8 @@ public class iTween : MonoBehaviour
         switch (kind) {
         case Kind.MoveTo:
             path = (Vector3[])args["path"];
-            if (args.ContainsKey("speed")) {
-                float length = 0f;
-                for (int i = 1; i < path.Length; i++) { length += Vector3.Distance(path[i - 1], path[i]); }
-                duration = length / Number(args, "speed", 1f);
-            }
+            for (int i = 1; i < path.Length; i++) { pathLength += Vector3.Distance(path[i - 1], path[i]); }
+            if (args.ContainsKey("speed")) { duration = pathLength / Number(args, "speed", 1f); }
             break;
         case Kind.MoveBy:
             amount = Axes(Vector3.zero);
@@ -152,9 +149,7 @@ public class iTween : MonoBehaviour
 
     Vector3 PointOnPath(float f)
     {
-        float total = 0f;
-        for (int i = 1; i < path.Length; i++) { total += Vector3.Distance(path[i - 1], path[i]); }
-        float left = total * f;
+        float left = pathLength * f;
         for (int i = 1; i < path.Length; i++) {
             float step = Vector3.Distance(path[i - 1], path[i]);
             if (left <= step && step > 0f) { return Vector3.Lerp(path[i - 1], path[i], left / step); }

@@ -136,10 +136,8 @@ public class JobTests
     [Fact]
     public void Attack_ShowsDetails_CancelsBack_ThenDamagesAndTakesCounter()
     {
-        Driver driver = Play.Game();
-        Play.Flatten(5);
-        BaseCharacter fighter = Play.Place(UnitType.Fighter, Team.LeftSide, 3, 3);
-        BaseCharacter porcupine = Play.Place(UnitType.Porcupine, Team.RightSide, 3, 4);
+        BaseCharacter fighter, porcupine;
+        Driver driver = Play.Duel(out fighter, out porcupine);
         Play.Run(driver, "click 3 3", "click 3 3", "click 3 4");
         Assert.True(GameState.IsEffectRange);
         Assert.True(Play.Control.actionDetailsPanel.activeSelf);
@@ -157,14 +155,12 @@ public class JobTests
     [Fact]
     public void BattleResult_WinWhenRedLifeEnds_ClickReturnsToTitle()
     {
-        Driver driver = Play.Game();
-        Play.Flatten(5);
-        Play.Place(UnitType.Fighter, Team.LeftSide, 3, 3);
-        BaseCharacter porcupine = Play.Place(UnitType.Porcupine, Team.RightSide, 3, 4);
+        BaseCharacter fighter, porcupine;
+        Driver driver = Play.Duel(out fighter, out porcupine);
         porcupine.hitPoint = 1;
         porcupine.holdingOnRate = 0;
         Play.Control.SetSummonerLife(Team.RightSide, 1, false);
-        Play.Run(driver, "click 3 3", "click 3 3", "click 3 4", "click 3 4");
+        Play.Run(driver, Play.AttackFrom3x3To3x4);
         Assert.True(GameState.IsBattleResult);
         Assert.Equal("勝　利", Play.Control.battleResultText.text);
         Assert.True(Play.Control.battleResultText.transform.parent.gameObject.activeSelf);

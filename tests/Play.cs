@@ -62,6 +62,19 @@ static class Play
         return unit;
     }
 
+    /// <summary>Clicks that select the blue unit at (3,3), keep it there and attack (3,4).</summary>
+    public static readonly string[] AttackFrom3x3To3x4 = { "click 3 3", "click 3 3", "click 3 4", "click 3 4" };
+
+    /// <summary>A flat game with a blue Fighter at (3,3) beside a red Porcupine at (3,4).</summary>
+    public static Driver Duel(out BaseCharacter fighter, out BaseCharacter porcupine)
+    {
+        Driver driver = Game();
+        Flatten(5);
+        fighter = Place(UnitType.Fighter, Team.LeftSide, 3, 3);
+        porcupine = Place(UnitType.Porcupine, Team.RightSide, 3, 4);
+        return driver;
+    }
+
     public static void Flatten(int height)
     {
         for (int row = 0; row < Map.RowSize; row++) {

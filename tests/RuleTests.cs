@@ -237,19 +237,17 @@ public class RuleTests
     [Fact]
     public void Deaths_HoldOnAtOneHpByChance_ElseVanishAndCostTheSummonerLife()
     {
-        Driver driver = Play.Game();
-        Play.Flatten(5);
-        BaseCharacter fighter = Play.Place(UnitType.Fighter, Team.LeftSide, 3, 3);
-        BaseCharacter porcupine = Play.Place(UnitType.Porcupine, Team.RightSide, 3, 4);
+        BaseCharacter fighter, porcupine;
+        Driver driver = Play.Duel(out fighter, out porcupine);
         porcupine.hitPoint = 1;
         porcupine.holdingOnRate = 100;
-        Play.Run(driver, "click 3 3", "click 3 3", "click 3 4", "click 3 4");
+        Play.Run(driver, Play.AttackFrom3x3To3x4);
         Assert.Equal(1, porcupine.hitPoint);
         Assert.Contains("sound SE_HOLD_ON", Play.Output);
 
         fighter.SetFinishedState(false);
         SetIndividuality(porcupine, Individuality.Index.Disadvantage, Individuality.Types.NoHoldingOn);
-        Play.Run(driver, "click 3 3", "click 3 3", "click 3 4", "click 3 4");
+        Play.Run(driver, Play.AttackFrom3x3To3x4);
         Assert.True(porcupine == null);
         Assert.Null(Play.Chars.GetUnit(At(3, 4)));
         Assert.Equal(4, Play.Control.GetSummonerLife(Team.RightSide));
