@@ -80,14 +80,17 @@ public class Driver
             ClickTile(Int(words[1]), Int(words[2]), command == "click" ? 0 : 1);
             break;
         case "candidate":
-            if (Scenes.GameControl == null || !Scenes.GameControl.productionPanelRoot.activeInHierarchy) { Console.WriteLine("no production panel"); return; }
-            Scenes.GameControl.EnterProductionPanel(Int(words[1]));
+            int panel = Int(words[1]);
+            if (Scenes.GameControl == null || !Scenes.GameControl.productionPanelRoot.activeInHierarchy
+                || panel < 0 || panel >= GameControl.UnitCandidatesNum) { Console.WriteLine("no production panel: " + panel); return; }
+            Scenes.GameControl.EnterProductionPanel(panel);
             break;
         case "tip":
-            Scenes.Tooltip.DisplayTooltip(words[1]);
-            break;
         case "untip":
-            Scenes.Tooltip.HideTooltip(words[1]);
+            GameObject element;
+            if (!Scenes.TipElements.TryGetValue(words[1], out element) || !element.activeInHierarchy) { Console.WriteLine("no visible element for: " + words[1]); return; }
+            Input.mousePosition = ((RectTransform)element.transform).anchoredPosition;
+            if (command == "tip") { Scenes.Tooltip.DisplayTooltip(words[1]); } else { Scenes.Tooltip.HideTooltip(words[1]); }
             break;
         case "drag":
             Drag(Float(words[1]), Float(words[2]));

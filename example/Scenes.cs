@@ -15,6 +15,8 @@ public static class Scenes
     /// <summary>What the commands reach in the scene now loaded.</summary>
     public static readonly Dictionary<string, Button> Buttons = new Dictionary<string, Button>();
     public static readonly Dictionary<string, Toggle[]> ToggleGroups = new Dictionary<string, Toggle[]>();
+    /// <summary>The UI elements that show a tooltip, by their UINames name.</summary>
+    public static readonly Dictionary<string, GameObject> TipElements = new Dictionary<string, GameObject>();
     public static Slider BgmSlider, SeSlider;
     public static Toggle TutorialToggle;
     public static Tooltip Tooltip;
@@ -24,11 +26,11 @@ public static class Scenes
     {
         Buttons.Clear();
         ToggleGroups.Clear();
+        TipElements.Clear();
         GameControl = null;
         if (!GameObject.Find("zFoxSoundManager")) {
-            new GameObject("zFoxSoundManager", typeof(zFoxSoundManager), typeof(AppSound), typeof(zFoxDontDestroyOnLoad));
+            new GameObject("zFoxSoundManager", typeof(zFoxSoundManager), typeof(AppSound), typeof(zFoxDontDestroyOnLoad), typeof(ApplicationStartup));
         }
-        new GameObject("ApplicationStartup", typeof(ApplicationStartup));
         if (sceneName == "MenuTitle") {
             BuildMenuTitle();
         } else if (sceneName == "GameMapScene") {
@@ -49,6 +51,7 @@ public static class Scenes
         ToggleGroups["size"] = title.mapSizeToggles;
         ToggleGroups["level"] = title.difficultyToggles;
         ToggleGroups["scene"] = title.situationToggles;
+        for (int i = 0; i < title.difficultyToggles.Length; i++) { Tip(UINames.DifficultyEasyToggle + i, title.difficultyToggles[i]); }
         MenuOption option = title.gameObject.AddComponent<MenuOption>();
         BuildOptionPanel(option, title.menuListPanel, canvas);
         AddButton("newgame", "New Game Button", title.menuListPanel, title.DisplayNewGameSettings);
@@ -152,6 +155,16 @@ public static class Scenes
         gc.udValuesText = Labels("UD Value Text", gc.unitDetailsPanel, 8);
         gc.udIndividualityText = Labels("UD Individuality Text", gc.unitDetailsPanel, 2);
         gc.udDescriptionText = Label("UD Description Text", gc.unitDetailsPanel);
+        for (int i = 0; i < gc.udItemsText.Length; i++) { Tip(UINames.UDAttribute + i, gc.udItemsText[i]); }
+        Tip(UINames.UDAdvantage, gc.udIndividualityText[0]);
+        Tip(UINames.UDDisadvantage, gc.udIndividualityText[1]);
+        for (int i = 0; i < 2; i++) {
+            Tip(UINames.LifeLeft + i, gc.lifeText[i]);
+            Tip(UINames.GradePowerLeft + i, gc.gradePowerText[i]);
+            Tip(UINames.UnitNumberLeft + i, gc.unitNumberText[i]);
+        }
+        Tip(UINames.HeightInfo, gc.heightInfoText);
+        Tip(UINames.TerrainInfo, gc.terrainInfoText);
         gc.productionPanelRoot = Ui("Production Panel Root", canvas, 600, 200, false);
         gc.productionPanels = new GameObject[GameControl.UnitCandidatesNum];
         for (int i = 0; i < gc.productionPanels.Length; i++) {
@@ -284,6 +297,8 @@ public static class Scenes
         }
         return toggles;
     }
+
+    static void Tip(UINames uiName, Component element) { TipElements[uiName.ToString()] = element.gameObject; }
 
     static Button AddButton(string command, string name, GameObject parent, UnityEngine.Events.UnityAction call)
     {

@@ -203,12 +203,13 @@ public class RuleTests
     }
 
     [Fact]
-    public void Tooltip_NameThatUINamesLacks_IsLoggedAndKeepsTheLastText()
+    public void Tooltip_HiddenOrUnknownElement_IsReportedAndKeepsTheLastText()
     {
         Driver driver = Play.Game();
-        Play.Run(driver, "tip LifeRight", "tip Nobody", "tip 99", "untip Nobody");
-        Assert.Contains("'Nobody' is not a member of the Colors enumeration.", Play.Output);
-        Assert.Contains("99 is not an underlying value of the Colors enumeration.", Play.Output);
+        Play.Run(driver, "tip LifeRight", "tip Nobody", "tip UDAttribute", "untip UDAttribute", "board");
+        Assert.Contains("no visible element for: Nobody", Play.Output);
+        Assert.Contains("no visible element for: UDAttribute", Play.Output);
+        Assert.Contains("camera ", Play.Output);
         Assert.Equal("赤の魔導士のライフ\nユニットを失うと減る", Scenes.Tooltip.tooltipText.text);
         Assert.True(Scenes.Tooltip.gameObject.activeSelf);
     }

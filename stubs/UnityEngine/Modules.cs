@@ -120,8 +120,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider;
-        public Vector3 point;
-        public float distance;
     }
 
     public static class Physics
@@ -141,7 +139,7 @@ namespace UnityEngine
                     && Slab(ray.origin.z, ray.direction.z, c.z, Math.Abs(half.z), ref near, ref far)
                     && near < best) {
                     best = near;
-                    hitInfo = new RaycastHit { collider = box, distance = near, point = ray.GetPoint(near) };
+                    hitInfo = new RaycastHit { collider = box };
                 }
             }
             return hitInfo.collider != null;

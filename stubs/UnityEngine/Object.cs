@@ -1,6 +1,7 @@
-// Stand-in for the Unity engine's object model: Object (fake null after Destroy), GameObject,
-// Component, Transform, RectTransform, Behaviour and MonoBehaviour (Awake, Start, Update,
-// coroutines, Invoke, SendMessage). No rendering; plain C#.
+// Stand-in for the Unity engine's object model: Object (fake null after Destroy, Instantiate,
+// DontDestroyOnLoad), GameObject, Component, Transform, RectTransform, Behaviour and MonoBehaviour
+// (Awake, Start, Update, coroutines, Invoke, SendMessage), and Runtime (the frame loop and scene
+// loading). No rendering; plain C#.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -31,8 +32,6 @@ namespace UnityEngine
         public override bool Equals(object o) { return this == o as Object; }
 
         public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
-
-        public override string ToString() { return name; }
 
         // Clones a GameObject with its children and components; the clone of a component is that
         // component on the cloned GameObject.
@@ -79,8 +78,6 @@ namespace UnityEngine
         bool active = true;
         public string tag = "Untagged";
         public int layer;
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name, params Type[] componentTypes)
         {
@@ -156,7 +153,7 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform { get { return gameObject.transform; } }
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
-        public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
+        public string tag { get { return gameObject.tag; } }
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
     }
@@ -285,7 +282,7 @@ namespace UnityEngine
     {
         public Vector2 sizeDelta;
         public Vector2 anchoredPosition;
-        public Rect rect { get { return new Rect(0, 0, sizeDelta.x, sizeDelta.y); } }
+        public Rect rect { get { return new Rect(sizeDelta.x, sizeDelta.y); } }
     }
 
     /// <summary>

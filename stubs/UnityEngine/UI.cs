@@ -96,7 +96,6 @@ namespace UnityEngine.UI
         // Kept within min and max; a change fires the listeners.
         public float value
         {
-            get { return m_Value; }
             set
             {
                 float v = Math.Min(Math.Max(value, minValue), maxValue);
@@ -108,7 +107,6 @@ namespace UnityEngine.UI
 
         public float normalizedValue
         {
-            get { return maxValue == minValue ? 0f : (m_Value - minValue) / (maxValue - minValue); }
             set { this.value = Mathf.Lerp(minValue, maxValue, value); }
         }
     }
