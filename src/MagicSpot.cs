@@ -78,6 +78,12 @@ public class MagicSpot : Terrain {
                 miniMapColor = new Color( 1.0f , 0.8f , 0.2f );             
             }
 
+            // 前の状態のアイコンが残っていれば消す
+            if ( selfMiniMapImage != null )
+            {
+                Destroy( selfMiniMapImage.gameObject );
+            }
+
             // ミニマップオブジェクト(アイコン)を作成する。
             selfMiniMapImage = gameControl.CreateMiniMapObject( false );
             selfMiniMapImage.color = miniMapColor;
