@@ -785,9 +785,8 @@ public class CharacterManager : MonoBehaviour {
 			}
 			Terrain checkTerrain = gameMap.GetTerrain(checkPos);
 			int moveCost = checkTerrain.moveCost;
-			// Units with bSwim cross this terrain type at cost 1 whatever the tile's own moveCost
-			// is.
-			if (checkTerrain.Type == TerrainType.RandomNoPondEnd && selectedUnit.individuality.bSwim) {
+			// Units with bSwim cross ponds at cost 1 whatever the tile's own moveCost is.
+			if (checkTerrain.Type == TerrainType.Pond && selectedUnit.individuality.bSwim) {
 				moveCost = 1;
 			}
 			moveRest -= moveCost;

@@ -245,26 +245,25 @@ public class GameMap : MonoBehaviour {
 		
 		TerrainType[] terrainGroupType = new TerrainType[terrainGroupList.Count];
 		for(int a=0; a<terrainGroupType.Length; a++){
-			// RandomEnd is exclusive, so the range stops at the last random kind. Lava is the
-			// value just before RandomEnd, which RandomNoLavaEnd names.
-			TerrainType type = (TerrainType)UnityEngine.Random.Range(0, (int)TerrainType.RandomEnd);
+			// RandomEnd is exclusive, so the range stops at Lava, the last random kind.
+			TerrainType type = (TerrainType)UnityEngine.Random.Range((int)TerrainType.RandomBegin, (int)TerrainType.RandomEnd);
 			
 			//LavaReplace
-			if( type == TerrainType.RandomNoLavaEnd ){
+			if( type == TerrainType.Lava ){
 				// Lava may not cover the one-step route, so a group touching it rerolls from the
 				// kinds below lava.
 				for(int routeListCount=0; routeListCount<oneStepRouteList.Length; routeListCount++){
 					MapPosition mapPos = oneStepRouteList[routeListCount];
 					int groupNum = terrainGroupMap[mapPos.Row, mapPos.Column];
 					if( groupNum == a ){
-						type = (TerrainType)UnityEngine.Random.Range(0, (int)TerrainType.RandomNoLavaEnd);
+						type = (TerrainType)UnityEngine.Random.Range((int)TerrainType.RandomBegin, (int)TerrainType.RandomNoLavaEnd);
 						break;
 					}
 				}
 			}
 			
 			//LavaReplace
-			if( type == TerrainType.RandomNoLavaEnd ){
+			if( type == TerrainType.Lava ){
 				// Checks the diagonal just inside the spot diagonal (row+column == RowSize-2), the
 				// cells next to the magic spots.
 				for(int terrainMapCount=0; terrainMapCount<RowSize-1; terrainMapCount++){
@@ -272,14 +271,14 @@ public class GameMap : MonoBehaviour {
 					int y = ColumnSize-2-terrainMapCount;
 					int groupNum = terrainGroupMap[x,y];
 					if( groupNum == a ){
-						type = (TerrainType)UnityEngine.Random.Range(0, (int)TerrainType.RandomNoLavaEnd);
+						type = (TerrainType)UnityEngine.Random.Range((int)TerrainType.RandomBegin, (int)TerrainType.RandomNoLavaEnd);
 						break;
 					}
 				}
 			}
 			
 			//BaseLavaReplace
-			if( type == TerrainType.RandomNoLavaEnd ){
+			if( type == TerrainType.Lava ){
 				bool judge = false;
 				// Checks row 0 and column 0, the map edges on base 0's side; a lava group touching
 				// either edge is rerolled.
@@ -302,13 +301,13 @@ public class GameMap : MonoBehaviour {
 					}
 				}
 				if( judge == true){
-					type = (TerrainType)UnityEngine.Random.Range(0, (int)TerrainType.RandomNoLavaEnd);
+					type = (TerrainType)UnityEngine.Random.Range((int)TerrainType.RandomBegin, (int)TerrainType.RandomNoLavaEnd);
 				}
 			}
 			
 //			n = 6 まで
-			if( type == TerrainType.RandomNoPondEnd && terrainGroupList[a].Count > maxNumberInPondGroup){
-				type = (TerrainType)UnityEngine.Random.Range(0, (int)TerrainType.RandomNoPondEnd);
+			if( type == TerrainType.Pond && terrainGroupList[a].Count > maxNumberInPondGroup){
+				type = (TerrainType)UnityEngine.Random.Range((int)TerrainType.RandomBegin, (int)TerrainType.RandomNoPondEnd);
 				Debug.Log(string.Format("TerraingGroupCount:{0} - Change Pond to {1}", terrainGroupList[a].Count, type));
 			}
 			
@@ -324,9 +323,7 @@ public class GameMap : MonoBehaviour {
 				TerrainType type;
 				int groupNum = terrainGroupMap[row, column];
 				if( groupNum == (int)TerrainGroupNumber.ProductionBase ){
-					// RandomEnd doubles as the production base kind, and CreateTerrain maps it to
-					// ProductionBase.
-					type = TerrainType.RandomEnd;
+					type = TerrainType.ProductionBase;
 				}else if( groupNum == (int)TerrainGroupNumber.MagicSpot ){
 					type = TerrainType.MagicSpot;
 				}else{
@@ -378,7 +375,7 @@ public class GameMap : MonoBehaviour {
 
 	/// <summary>
 	/// Prefab arrays are indexed by the TerrainType value, so each array needs an entry for every
-	/// kind used, including RandomEnd and MagicSpot.
+	/// kind used, including ProductionBase and MagicSpot.
 	/// </summary>
 	void CreateTerrain(TerrainType type, MapPosition mapPos)
 	{
@@ -390,8 +387,7 @@ public class GameMap : MonoBehaviour {
 		wallGo = Instantiate(wallPrefab[(int)type]) as GameObject;
 	
 		switch(type){
-		// RandomBegin is the first kind and shares its value with Grass.
-		case TerrainType.RandomBegin:
+		case TerrainType.Grass:
 			terrain = terrainGo.GetComponent<Grass>();
 			break;
 		case TerrainType.Soil:
@@ -406,13 +402,13 @@ public class GameMap : MonoBehaviour {
 		case TerrainType.SteelPlate:
 			terrain = terrainGo.GetComponent<SteelPlate>();
 			break;			
-		case TerrainType.RandomNoPondEnd:
+		case TerrainType.Pond:
 			terrain = terrainGo.GetComponent<Pond>();
 			break;			
-		case TerrainType.RandomNoLavaEnd:
+		case TerrainType.Lava:
 			terrain = terrainGo.GetComponent<Lava>();
 			break;
-		case TerrainType.RandomEnd:
+		case TerrainType.ProductionBase:
 			terrain = terrainGo.GetComponent<ProductionBase>();
 			Team team = Team.RightSide;
 			if( mapPos.IsTheSameAs(productionBasePos[0]) ){

@@ -9,9 +9,7 @@ public class Grass : Terrain {
 
     public override TerrainType Type
     {
-        // Grass reports the RandomBegin marker value as its type. Code that compares against Type
-        // sees that value.
-        get { return TerrainType.RandomBegin; }
+        get { return TerrainType.Grass; }
     }
 
     public override string TypeName

@@ -9,9 +9,7 @@ public class Lava : Terrain {
 
     public override TerrainType Type
     {
-        // Lava reports the RandomNoLavaEnd marker value as its type, and comparisons see that
-        // value.
-        get { return TerrainType.RandomNoLavaEnd; }
+        get { return TerrainType.Lava; }
     }
 
     public override string TypeName

@@ -9,8 +9,7 @@ public class Pond : Terrain
 
     public override TerrainType Type
     {
-        // Pond reports the RandomNoPondEnd marker value as its type.
-        get { return TerrainType.RandomNoPondEnd; }
+        get { return TerrainType.Pond; }
     }
 
     public override string TypeName

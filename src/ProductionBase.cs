@@ -11,8 +11,7 @@ public class ProductionBase : Terrain {
 
     public override TerrainType Type
     {
-        // The production base reports RandomEnd as its type, so comparisons see that marker value.
-        get { return TerrainType.RandomEnd; }
+        get { return TerrainType.ProductionBase; }
     }
 
     public override string TypeName
