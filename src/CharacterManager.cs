@@ -72,18 +72,18 @@ public class CharacterManager : MonoBehaviour {
 		int[] unitTypes;
 		int begin, end;
 		
-		switch ((UnitClassGrade)grade) {
+		switch (grade) {
 			case UnitClassGrade.Grade0:
-				begin = 0;
-				end = 7;
+				begin = (int)UnitType.Grade0Begin;
+				end = (int)UnitType.Grade0End;
 				break;
 			case UnitClassGrade.Grade1:
-				begin = 7;
-				end = 12;
+				begin = (int)UnitType.Grade1Begin;
+				end = (int)UnitType.Grade1End;
 				break;
 			default:
-				begin = 0;
-				end = 7;
+				begin = (int)UnitType.Grade0Begin;
+				end = (int)UnitType.Grade0End;
 				break;
 		}
 		
@@ -135,11 +135,11 @@ public class CharacterManager : MonoBehaviour {
 		case UnitType.Fighter:  unit = unitObject.GetComponent<Fighter>();  break;
 		case UnitType.Tyrannosaurus:   unit = unitObject.GetComponent<Tyrannosaurus>();    break;
 		case UnitType.Chimera:  unit = unitObject.GetComponent<Chimera>();  break;
-		case UnitType.Grade0End:   unit = unitObject.GetComponent<Tank>();     break;
+		case UnitType.Tank:   unit = unitObject.GetComponent<Tank>();     break;
 		case UnitType.Porcupine: unit = unitObject.GetComponent<Porcupine>(); break;
 		case UnitType.Demon:   unit = unitObject.GetComponent<Demon>();     break;
 		case UnitType.Falcon: unit = unitObject.GetComponent<Falcon>(); break;
-		case UnitType.Grade0Begin:    unit = unitObject.GetComponent<Ninja>();      break;
+		case UnitType.Ninja:    unit = unitObject.GetComponent<Ninja>();      break;
 		case UnitType.Centaur:   unit = unitObject.GetComponent<Centaur>();    break;
 		case UnitType.Asura:    unit = unitObject.GetComponent<Asura>();     break;
 		case UnitType.Robot: unit = unitObject.GetComponent<Robot>(); break;
