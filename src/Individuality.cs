@@ -11,7 +11,7 @@ public class Individuality {
 	{
 		this.unit = unit;
 		
-		types = new Types[2];
+		types = new Types[(int)Index.Number];
 		
 		for(int i=0; i<types.Length; i++){
 			if( i == (int)Index.Advantage ){
@@ -115,12 +115,10 @@ public class Individuality {
 	{
 		foreach(Types type in types){
 			switch(type){
-			// AdvantageBegin and PowerPlus share the value 1, so this case is PowerPlus; likewise,
-			// DisadvantageBegin is PowerMinus.
-			case Types.AdvantageBegin:
+			case Types.PowerPlus:
 				powerAjt += powerPlusValue;
 				break;
-			case Types.DisadvantageBegin:
+			case Types.PowerMinus:
 				// The minus values are percentages of the base stat, cut to an int. For example,
 				// BasePower 47 times 0.20 gives 9.4, which becomes 9.
 				powerAjt -= (int)(unit.BasePower*powerMinusValue);
@@ -153,40 +151,40 @@ public class Individuality {
 	/// </summary>
 	public enum Types
 	{
-		NoAdvantage = (int)0,
-		AdvantageBegin = (int)1,
-		PowerPlus = (int)1,
-		MaxHitPointPlus = (int)2,
-		CounterAttackPlus = (int)3,
-		MovePlus = (int)4,
-		JumpPlus = (int)5,
-		Swim = (int)6,
-		AdvantageEnd = (int)7,
+		NoAdvantage = 0,
+		AdvantageBegin = 1,
+		PowerPlus = 1,
+		MaxHitPointPlus = 2,
+		CounterAttackPlus = 3,
+		MovePlus = 4,
+		JumpPlus = 5,
+		Swim = 6,
+		AdvantageEnd = 7,
 		
-		NoDisadvantage = (int)7,
-		DisadvantageBegin = (int)8,
-		PowerMinus = (int)8,
-		MaxHitPointMinus = (int)9,
-		CounterAttackMinus = (int)10,
-		NoHoldingOn = (int)11,
-		DisadvantageEnd = (int)12,
+		NoDisadvantage = 7,
+		DisadvantageBegin = 8,
+		PowerMinus = 8,
+		MaxHitPointMinus = 9,
+		CounterAttackMinus = 10,
+		NoHoldingOn = 11,
+		DisadvantageEnd = 12,
 	}
 	
 	public enum Index
 	{
-		Advantage = (int)0,
-		Disadvantage = (int)1,
-		Number = (int)2,
+		Advantage = 0,
+		Disadvantage = 1,
+		Number = 2,
 	}
 	
 	public string GetTypeName(Types type)
 	{
 		string name = string.Empty;
 		switch(type){
-		case Types.AdvantageBegin:
+		case Types.PowerPlus:
 			name = "パワー↑";
 			break;
-		case Types.DisadvantageBegin:
+		case Types.PowerMinus:
 			name = "パワー↓";
 			break;
 		case Types.MaxHitPointPlus:
@@ -229,15 +227,13 @@ public class Individuality {
 		case Types.NoAdvantage:
 			s = string.Format("長所なし");
 			break;
-		// AdvantageEnd has the same value as NoDisadvantage, so this text is shown for a unit with
-		// no disadvantage.
-		case Types.AdvantageEnd:
+		case Types.NoDisadvantage:
 			s = string.Format("短所なし");
 			break;
-		case Types.AdvantageBegin:
+		case Types.PowerPlus:
 			s = string.Format("パワーが{0}アップ", powerPlusValue);
 			break;
-		case Types.DisadvantageBegin:
+		case Types.PowerMinus:
 			s = string.Format("パワーが{0}%ダウン", (int)(powerMinusValue*100) );
 			break;
 		case Types.MaxHitPointPlus:
