@@ -10,11 +10,7 @@ public enum Direction
 	Left = 0,
 	Up = 1,
 	Down = 2,
-	Right = 3,
-	NorthWest = Left,
-	NorthEast = Up,
-	SouthWest = Down,
-	SouthEast = Right
+	Right = 3
 }
 public enum MapSizeItems
 {

@@ -575,16 +575,16 @@ public class GameControl : MonoBehaviour {
             float cameraSpeed = 30 * Time.deltaTime;
             Vector3 scrollMove;
             scrollMove = new Vector3();
-            if (!bCameraLimit[(int)Direction.NorthWest] && mousePos.x < borderWidth) {
+            if (!bCameraLimit[(int)Direction.Left] && mousePos.x < borderWidth) {
                 scrollMove.x -= cameraSpeed;
             }
-            if (!bCameraLimit[(int)Direction.SouthEast] && mousePos.x > Screen.width - borderWidth) {
+            if (!bCameraLimit[(int)Direction.Right] && mousePos.x > Screen.width - borderWidth) {
                 scrollMove.x += cameraSpeed;
             }
-            if (!bCameraLimit[(int)Direction.SouthWest] && mousePos.y < borderWidth) {
+            if (!bCameraLimit[(int)Direction.Down] && mousePos.y < borderWidth) {
                 scrollMove.y -= cameraSpeed;
             }
-            if (!bCameraLimit[(int)Direction.NorthEast] && mousePos.y > Screen.height - borderWidth) {
+            if (!bCameraLimit[(int)Direction.Up] && mousePos.y > Screen.height - borderWidth) {
                 scrollMove.y += cameraSpeed;
             }
 
@@ -614,10 +614,10 @@ public class GameControl : MonoBehaviour {
 
         // Each limit flag blocks only movement further outward; movement back toward the map is
         // still allowed.
-        if (bCameraLimit[(int)Direction.NorthWest] && cameraX < 0f) { cameraX = 0f; }
-        if (bCameraLimit[(int)Direction.SouthEast] && cameraX > 0f) { cameraX = 0f; }
-        if (bCameraLimit[(int)Direction.SouthWest] && cameraY < 0f) { cameraY = 0f; }
-        if (bCameraLimit[(int)Direction.NorthEast] && cameraY > 0f) { cameraY = 0f; }
+        if (bCameraLimit[(int)Direction.Left] && cameraX < 0f) { cameraX = 0f; }
+        if (bCameraLimit[(int)Direction.Right] && cameraX > 0f) { cameraX = 0f; }
+        if (bCameraLimit[(int)Direction.Down] && cameraY < 0f) { cameraY = 0f; }
+        if (bCameraLimit[(int)Direction.Up] && cameraY > 0f) { cameraY = 0f; }
 
         goMainCamera.transform.Translate(cameraX, cameraY, 0);
     }
@@ -627,17 +627,17 @@ public class GameControl : MonoBehaviour {
             bCameraLimit[i] = false;
         }
         // The map is viewed at an angle, so left and right are judged by x+z against the
-        // south-east border. The vertical bounds use per-row and per-column factors and the
+        // right-hand corner. The vertical bounds use per-row and per-column factors and the
         // top-corner tile height around a base of 85.
         if ((cameraPos.x + cameraPos.z) < 0) {
-            bCameraLimit[(int)Direction.NorthWest] = true;  // 左
-        } else if ((cameraPos.x + cameraPos.z) > gameMap.borderPosition[(int)Direction.SouthEast].x + gameMap.borderPosition[(int)Direction.SouthEast].z) {
-            bCameraLimit[(int)Direction.SouthEast] = true;  // 右
+            bCameraLimit[(int)Direction.Left] = true;  // 左
+        } else if ((cameraPos.x + cameraPos.z) > gameMap.borderPosition[(int)Direction.Right].x + gameMap.borderPosition[(int)Direction.Right].z) {
+            bCameraLimit[(int)Direction.Right] = true;  // 右
         }
         if (cameraPos.y < 85 - gameMap.RowSize * 1.0f * 0.925f) {
-            bCameraLimit[(int)Direction.SouthWest] = true;  // 下
+            bCameraLimit[(int)Direction.Down] = true;  // 下
         } else if (cameraPos.y > 85 + (gameMap.ColumnSize * 1.0f * 0.928f + gameMap.GetHeight(new MapPosition(0, gameMap.ColumnSize - 1)) * 0.74f)) {
-            bCameraLimit[(int)Direction.NorthEast] = true;  // 上
+            bCameraLimit[(int)Direction.Up] = true;  // 上
         }
     }
 
@@ -810,13 +810,13 @@ public class GameControl : MonoBehaviour {
         // A near-zero move is skipped so that Translate never gets a degenerate vector.
         if (cameraMove.magnitude < 0.00001f) { return; } // No.135: NotAValid Quaternion
 
-        if ((bCameraLimit[(int)Direction.NorthWest] && cameraMove.x < 0f) ||
-                (bCameraLimit[(int)Direction.SouthEast] && cameraMove.x > 0f)) {
+        if ((bCameraLimit[(int)Direction.Left] && cameraMove.x < 0f) ||
+                (bCameraLimit[(int)Direction.Right] && cameraMove.x > 0f)) {
             // マップサイズを超える移動を抑制
             cameraMove.x = 0f;
         }
-        if ((bCameraLimit[(int)Direction.SouthWest] && cameraMove.y < 0f) ||
-                (bCameraLimit[(int)Direction.NorthEast] && cameraMove.y > 0f)) {
+        if ((bCameraLimit[(int)Direction.Down] && cameraMove.y < 0f) ||
+                (bCameraLimit[(int)Direction.Up] && cameraMove.y > 0f)) {
             // マップサイズを超える移動を抑制
             cameraMove.y = 0f;
         }
