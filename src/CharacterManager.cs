@@ -46,13 +46,13 @@ public class CharacterManager : MonoBehaviour {
 		this.gameMap = gameMap;
 		// 全キャラクタのルート
 		unitRoot = new GameObject("Unit Root");
-		maxUnitNumber = new int[2];
-		unitNumber = new int[2];
-		unitClassGradePower = new int[2];
+		maxUnitNumber = new int[(int)Team.Number];
+		unitNumber = new int[(int)Team.Number];
+		unitClassGradePower = new int[(int)Team.Number];
 		unitList = new BaseCharacter[this.gameMap.RowSize, this.gameMap.ColumnSize];
 		// The dimensions are team, grade and candidate slot. Initialize fills all four team and
 		// grade combinations.
-		unitCandidates = new BaseCharacter[2, 2, GameControl.UnitCandidatesNum];
+		unitCandidates = new BaseCharacter[(int)Team.Number, (int)UnitClassGrade.Number, GameControl.UnitCandidatesNum];
 		// 生産候補ユニットの選出・生成
 		for (int team = 0; team < unitCandidates.GetLength(0); team++) {
 			for (int grade = 0; grade < unitCandidates.GetLength(1); grade++) {

@@ -109,7 +109,7 @@ public class GameControl : MonoBehaviour {
     public AIPlayer aiPlayer { get; set; }  // ターンを受け持つAI．nullならプレイヤー
 
     public Player[] player;
-    int[] summonerLife = new int[2];
+    int[] summonerLife = new int[(int)Team.Number];
 
     public Tutorial tutorial;
 
@@ -134,9 +134,9 @@ public class GameControl : MonoBehaviour {
         AppSound.instance.battleMusicIndex = (int)situation;
         mainCamera.backgroundColor = situation.GetColor();
 
-        int[] summonerLifeInitial = new int[2];
-        int[] unitNumberInitial = new int[2];
-        int[] unitGradePowerInitial = new int[2];
+        int[] summonerLifeInitial = new int[(int)Team.Number];
+        int[] unitNumberInitial = new int[(int)Team.Number];
+        int[] unitGradePowerInitial = new int[(int)Team.Number];
 
         switch (mapSizeChoice) {
         case MapSizeItems.small:            
@@ -185,7 +185,7 @@ public class GameControl : MonoBehaviour {
         // HPゲージオブジェクトの親オブジェクト→CharacterManagerに持たせた。
 
         // プレイヤーを設定
-        player = new Player[2];
+        player = new Player[(int)Team.Number];
         player[(int)Team.LeftSide] = new Player(Team.LeftSide);
         player[(int)Team.RightSide] = new Player(Team.RightSide);
 

@@ -34,7 +34,7 @@ public class GameMap : MonoBehaviour {
 	GameObject goActionTileRoot;
 	GameObject goEffectTileRoot;
 
-	public MapPosition[] productionBasePos = new MapPosition[2];
+	public MapPosition[] productionBasePos = new MapPosition[(int)Team.Number];
 	static readonly int productionBasePosDistance = 1;
 
 	MagicSpot[] magicSpotList;
