@@ -25,7 +25,7 @@ public class ActionDetails
 		this.terrainEffect = -this.targetTerrain.GetTerrainEffect(targetUnit.attribute.Type);
 		// Health percentage is truncated toward zero, so 99.9% becomes 99 and a unit never reaches
 		// 100 unless at full health.
-		int i = (int)((float)actionUnit.hitPoint / (float)actionUnit.MaxHitPoint * 100f);
+		int i = (int)((float)actionUnit.hitPoint / actionUnit.MaxHitPoint * 100f);
 		int num = 0;
 		// Counts 20-point bands, rounding up: 100% gives 5, 61% gives 4, 1% gives 1, and 0 or less
 		// gives 0.
@@ -38,7 +38,7 @@ public class ActionDetails
 		// percent.
 		this.hpLossEffect = (num - 100 / ActionDetails.hpLossEffectKugiri) * ActionDetails.hpLossEffectRatio;
 		// All modifiers are percentages of Power: Power 50 with a +20 total gives 50 + 10 = 60.
-		this.damage = actionUnit.Power + (int)((float)actionUnit.Power * (((float)this.heightEffect + (float)this.attributeAffinity + this.terrainEffect + this.hpLossEffect) / 100f));
+		this.damage = actionUnit.Power + (int)(actionUnit.Power * ((this.heightEffect + this.attributeAffinity + this.terrainEffect + this.hpLossEffect) / 100f));
 		// Large negative modifiers can drive damage to zero or below; the floor keeps every attack
 		// dealing at least 1.
 		if (this.damage <= 0)

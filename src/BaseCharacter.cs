@@ -90,7 +90,7 @@ public abstract class BaseCharacter : MonoBehaviour
     {
         // Fill ratio, for example 15 / 20 = 0.75. If MaxHitPoint is 0, float division gives NaN or
         // infinity.
-        hpAmountImage.fillAmount = (float)hitPoint / (float)MaxHitPoint;
+        hpAmountImage.fillAmount = (float)hitPoint / MaxHitPoint;
 
         // The marker moves one cell size per column or row. For example, column 3 with a width of
         // 10 puts it at x 30. Z is negated so rows run downward in the UI.
@@ -114,7 +114,7 @@ public abstract class BaseCharacter : MonoBehaviour
         }
 
         this.selfMiniMapImage.color = team.GetMiniMapColor();
-        selfMiniMapImageRect = ((Component)this.selfMiniMapImage).gameObject.GetComponent<RectTransform>();
+        selfMiniMapImageRect = this.selfMiniMapImage.gameObject.GetComponent<RectTransform>();
         // The marker stays hidden until other code shows it.
         selfMiniMapImage.gameObject.SetActive(false);
 
