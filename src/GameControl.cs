@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
-using IndividualityTypes = UnitClassAttribute.Types;
 
 public class GameControl : MonoBehaviour {
 
@@ -724,9 +723,9 @@ public class GameControl : MonoBehaviour {
 
         // キャラクター
         heightText = string.Empty;
-        // The three entries follow the IndividualityTypes order used in the terrain text below.
-        // The unit's own attribute is highlighted and the others are greyed out; with no unit, all
-        // stay white.
+        // The three entries follow the UnitClassAttribute.Types order used in the terrain text
+        // below. The unit's own attribute is highlighted and the others are greyed out; with no
+        // unit, all stay white.
         string[] textColors = new string[] { "#FFFFFFFF", "#FFFFFFFF", "#FFFFFFFF" };
         BaseCharacter tmpChar = charManager.GetUnit(info);
         if (tmpChar) {
@@ -756,7 +755,7 @@ public class GameControl : MonoBehaviour {
         heightText += string.Format("<color={6}>{0}：{1}%</color>\n<color={7}>{2}：{3}%</color>\n<color={8}>{4}：{5}%</color>",
             Wild.name, terrain.wildEffect,
             Civilization.name, terrain.civilizationEffect,
-            Fantasy.name, terrain.fantasyEffect, textColors[(int)IndividualityTypes.Wild], textColors[(int)IndividualityTypes.Civilization], textColors[(int)IndividualityTypes.Fantasy]);
+            Fantasy.name, terrain.fantasyEffect, textColors[(int)UnitClassAttribute.Types.Wild], textColors[(int)UnitClassAttribute.Types.Civilization], textColors[(int)UnitClassAttribute.Types.Fantasy]);
 
         terrainInfoText.text = heightText;
     }
